@@ -1,0 +1,4 @@
+namespace DPXUru
+{
+    public delegate void FingerprintCaptured(XReader reader, XCaptureResult result);
+}
