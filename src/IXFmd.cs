@@ -39,6 +39,11 @@ namespace DPXUru
         Fmd Fmd { get; set;}
 
         /// <summary>
+        /// Gets the fmvs.
+        /// </summary>
+        ArrayList Fmvs { get; }
+
+        /// <summary>
         /// Gets the format.
         /// </summary>
         int Format { get; }

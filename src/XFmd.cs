@@ -55,6 +55,20 @@ namespace DPXUru
         {
             get { return m_fmd.CaptureEquipmentComp; }
         }
+
+        public System.Collections.ArrayList Fmvs
+        {
+            get
+            {
+                System.Collections.ArrayList fmvs = new System.Collections.ArrayList();
+                foreach (DPUruNet.Fmd.Fmv fmv in m_fmd.Views)
+                {
+                    fmvs.Add(new XFmv(fmv));
+                }
+
+                return fmvs;
+            }
+        }
         #endregion
 
         public XFmd() { }

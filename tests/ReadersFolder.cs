@@ -30,9 +30,9 @@ namespace DPXUru.Tests
         }
 
         /// <summary>
-        /// Lays a 64x64 print of 8x8 blocks, each black or white by the seed, on a reader; returns its pixels.
+        /// Lays a 64x64 print of 8x8 blocks, each black or white by the seed but the flipped one, on a reader; returns its pixels.
         /// </summary>
-        protected byte[] Lay(string reader, string file, int seed)
+        protected byte[] Lay(string reader, string file, int seed, int flipped = -1)
         {
             string folder = Path.Combine(m_root, reader);
             Directory.CreateDirectory(folder);
@@ -42,7 +42,7 @@ namespace DPXUru.Tests
             {
                 for (int block = 0; block < 64; block++)
                 {
-                    int shade = random.Next(2) * 255;
+                    int shade = (random.Next(2) ^ (block == flipped ? 1 : 0)) * 255;
                     for (int i = 0; i < 64; i++)
                     {
                         int x = block % 8 * 8 + i % 8, y = block / 8 * 8 + i / 8;
