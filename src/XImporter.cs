@@ -33,7 +33,7 @@ namespace DPXUru
             return new XFidResult(DPUruNet.Importer.ImportDpFid
                 ((byte[])bytes.ToArray(typeof(byte))
                 , (DPUruNet.Constants.Formats.Fid)Enum.Parse(typeof(DPUruNet.Constants.Formats.Fid), format)
-                , 500, false));
+                , resolutionIn, rotate != 0));
         }
 
         public XFidResult ImportFid(ArrayList bytes, string formatIn)
