@@ -26,7 +26,7 @@ namespace DPUruNet
             Fmd first = fmds.First(fmd => fmd.Views.Count > 0);
             byte[] enrolled = Fmd.Fmv.Create(views[0].FingerPosition, 0, FeatureExtraction.Quality(points.Count, first.Width, first.Height), points);
             return new DataResult<Fmd>(Constants.ResultCode.DP_SUCCESS, Fmd.Create(format, first.CbeffId,
-                first.CaptureEquipmentComp << 12 | first.CaptureEquipmentIds, first.Width, first.Height, first.Resolution, new List<byte[]> { enrolled }));
+                first.Equipment, first.Width, first.Height, first.Resolution, new List<byte[]> { enrolled }));
         }
     }
 }

@@ -72,7 +72,7 @@ namespace DPUruNet
         /// </summary>
         public int CaptureEquipmentComp
         {
-            get { return Record.Read(m_bytes, m_header, 2) >> 12; }
+            get { return Equipment >> 12; }
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace DPUruNet
         /// </summary>
         public int CaptureEquipmentIds
         {
-            get { return Record.Read(m_bytes, m_header, 2) & 0x0FFF; }
+            get { return Equipment & 0x0FFF; }
         }
 
         /// <summary>
@@ -113,6 +113,14 @@ namespace DPUruNet
         public IList<Fmv> Views
         {
             get { return m_views.AsReadOnly(); }
+        }
+
+        /// <summary>
+        /// Gets the capture equipment field: the compliance bits above the 12-bit id.
+        /// </summary>
+        internal int Equipment
+        {
+            get { return Record.Read(m_bytes, m_header, 2); }
         }
 
         internal int CbeffId

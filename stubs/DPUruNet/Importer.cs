@@ -27,7 +27,7 @@ namespace DPUruNet
             }
 
             return new DataResult<Fmd>(Constants.ResultCode.DP_SUCCESS, Fmd.Create(formatOut, fmd.CbeffId,
-                fmd.CaptureEquipmentComp << 12 | fmd.CaptureEquipmentIds, fmd.Width, fmd.Height, fmd.Resolution, fmd.Views.Select(view => view.Bytes).ToList()));
+                fmd.Equipment, fmd.Width, fmd.Height, fmd.Resolution, fmd.Views.Select(view => view.Bytes).ToList()));
         }
 
         /// <summary>
