@@ -94,6 +94,10 @@ namespace DPXUru
         {
             m_fid = fid;
             m_fivs = new System.Collections.ArrayList();
+            if (fid == null)
+            {
+                return;
+            }
             foreach (DPUruNet.Fid.Fiv fiv in fid.Views)
             {
                 m_fivs.Add(new XFiv(fiv));
@@ -209,8 +213,11 @@ namespace DPXUru
                 }
 
                 System.Drawing.Bitmap bmpCopy = new System.Drawing.Bitmap(System.Convert.ToInt32(bmp.Width * sizeRatio), System.Convert.ToInt32(bmp.Height * sizeRatio));
-                System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmpCopy);
-                g.DrawImage(bmp, 0, 0, bmpCopy.Width + 1, bmpCopy.Height + 1);
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmpCopy))
+                {
+                    g.DrawImage(bmp, 0, 0, bmpCopy.Width + 1, bmpCopy.Height + 1);
+                }
+                bmp.Dispose();
                 return bmpCopy;
 	        }
 	    }

@@ -468,10 +468,12 @@ namespace DPXUru
         {
             using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(@"CLSID\" + t.GUID.ToString("B"), true))
             {
-                Microsoft.Win32.RegistryKey InprocServer32 = key.OpenSubKey("InprocServer32", true);
-                if (InprocServer32 != null)
+                using (Microsoft.Win32.RegistryKey InprocServer32 = key.OpenSubKey("InprocServer32", true))
                 {
-                    InprocServer32.SetValue(null, Environment.SystemDirectory + @"\mscoree.dll");
+                    if (InprocServer32 != null)
+                    {
+                        InprocServer32.SetValue(null, Environment.SystemDirectory + @"\mscoree.dll");
+                    }
                 }
 
                 using (Microsoft.Win32.RegistryKey ctrl = key.CreateSubKey("Control"))

@@ -46,7 +46,10 @@ namespace DPXUru
         /// </summary>
         public void Dispose()
         {
-            m_readers.Dispose();
+            if (m_readers != null)
+            {
+                m_readers.Dispose();
+            }
         }
         #endregion
 
