@@ -62,8 +62,9 @@ namespace DPUruNet
         private static int Score(Fmd.Fmv view1, Fmd.Fmv view2)
         {
             HashSet<int> all = new HashSet<int>(view1.Points);
-            int shared = view2.Points.Count(all.Contains);
-            all.UnionWith(view2.Points);
+            List<int> points2 = view2.Points;
+            int shared = points2.Count(all.Contains);
+            all.UnionWith(points2);
             return all.Count == 0 ? int.MaxValue : (int)(int.MaxValue * (1 - (double)shared / all.Count));
         }
     }
