@@ -481,8 +481,7 @@ namespace DPXUru
                 }
                 using (Microsoft.Win32.RegistryKey misc = key.CreateSubKey("MiscStatus"))
                 {
-                    int stat = 131473;
-                    misc.SetValue("", stat.ToString(), Microsoft.Win32.RegistryValueKind.String);
+                    misc.SetValue("", (OLEMISC_RECOMPOSEONRESIZE | OLEMISC_CANTLINKINSIDE | OLEMISC_INSIDEOUT | OLEMISC_ACTIVATEWHENVISIBLE | OLEMISC_SETCLIENTSITEFIRST).ToString(), Microsoft.Win32.RegistryValueKind.String);
                 }
                 using (Microsoft.Win32.RegistryKey ToolBoxBitmap32 = key.CreateSubKey("ToolBoxBitmap32")) 
                 { 
