@@ -524,9 +524,9 @@ namespace DPXUru
 
         public int GetInterfaceSafetyOptions(ref Guid riid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            ObjectSafetyOptions m = ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER | ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA;
-            pdwSupportedOptions = (int)m;
-            pdwEnabledOptions = (int)m;
+            ObjectSafetyOptions options = ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER | ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+            pdwSupportedOptions = (int)options;
+            pdwEnabledOptions = (int)options;
             return 0;
         }
 
